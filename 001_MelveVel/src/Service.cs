@@ -31,28 +31,30 @@ namespace MelveVel
                         // The pipe name carries the process ID, so it targets the first
                         // JalratixCad process found.
                         string pipeName = "JALRATIX_CAD3D_IMPORT_" + jalratixPID;
-                        NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut, PipeOptions.None, TokenImpersonationLevel.Impersonation);
-                        if (pipeClient != null)
+                        using (NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut, PipeOptions.None, TokenImpersonationLevel.Impersonation))
                         {
-                            // Times out after 10 seconds; the resulting exception makes the call
-                            // return false.
-                            pipeClient.Connect(10000);
-                            if (pipeClient.IsConnected)
+                            if (pipeClient != null)
                             {
-                                var ss = new StreamString(pipeClient);
-                                // The greeting string is read and discarded first, so the replies
-                                // read later line up with this exchange.
-                                string nop = ss.ReadString();
+                                // Times out after 10 seconds; the resulting exception makes the call
+                                // return false.
+                                pipeClient.Connect(10000);
+                                if (pipeClient.IsConnected)
+                                {
+                                    var ss = new StreamString(pipeClient);
+                                    // The greeting string is read and discarded first, so the replies
+                                    // read later line up with this exchange.
+                                    string nop = ss.ReadString();
 
-                                // Sent as two framed strings: the command, then the XML path.
-                                ss.WriteString("IMPORT_TC3DIMPORT_INTERFACE");
-                                string outString = tempXml;
-                                ss.WriteString(outString);
+                                    // Sent as two framed strings: the command, then the XML path.
+                                    ss.WriteString("IMPORT_TC3DIMPORT_INTERFACE");
+                                    string outString = tempXml;
+                                    ss.WriteString(outString);
 
-                                string result2 = ss.ReadString();
-                                string result3 = ss.ReadString();
+                                    string result2 = ss.ReadString();
+                                    string result3 = ss.ReadString();
+                                }
+                                pipeClient.Close();
                             }
-                            pipeClient.Close();
                         }
                     }
                 }
@@ -110,9 +112,11 @@ namespace MelveVel
                 attributesNode.AppendChild(attrNode);
             }
 
-            StreamWriter writer = new StreamWriter(File.OpenWrite(targetFile),Encoding.UTF8);
-            xmlDocument.Save(writer);
-            writer.Close();
+            using (StreamWriter writer = new StreamWriter(File.OpenWrite(targetFile),Encoding.UTF8))
+            {
+                xmlDocument.Save(writer);
+                writer.Close();
+            }
         }
     }
 }

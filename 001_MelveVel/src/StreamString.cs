@@ -23,8 +23,20 @@ namespace MelveVel
             // UTF-16 characters.
             len = ioStream.ReadByte() * 256;
             len += ioStream.ReadByte();
+            if (len < 0)
+            {
+                throw new EndOfStreamException();
+            }
             var inBuffer = new byte[len];
-            ioStream.Read(inBuffer, 0, len);
+            // A pipe may deliver the string in several pieces.
+            for (int read = 0, count; read < len; read += count)
+            {
+                count = ioStream.Read(inBuffer, read, len - read);
+                if (count == 0)
+                {
+                    throw new EndOfStreamException();
+                }
+            }
 
             return streamEncoding.GetString(inBuffer);
         }
