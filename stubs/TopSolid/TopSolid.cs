@@ -1,4 +1,4 @@
-// Stand-in for TopSolid's automation API, not TopSolid itself: only the members that 002_part calls.
+// Stand-in for TopSolid's automation API, not TopSolid itself: only the members that CAD_Import calls.
 // The running TopSolid is described by environment variables: TOPSOLID_VERSION (packed, as 717012003 for 7.17.12.3)
 // and TOPSOLID_PROJECTS (project names split on ';'). Imports and opens are printed.
 using System;
