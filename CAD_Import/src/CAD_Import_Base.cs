@@ -140,8 +140,7 @@ class CAD_Import_Base
 		}
 		catch (Exception ex)
 		{
-			string txt = ex.ToString();
-			MessageBox.Show(txt, null, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			MessageBox.Show(ex.ToString(), null, MessageBoxButtons.OK, MessageBoxIcon.Error);
 		}
 		return bRet;
 
@@ -178,8 +177,7 @@ class CAD_Import_Base
 		}
 		catch (Exception ex)
 		{
-			string txt = ex.ToString();
-			MessageBox.Show(txt, null, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			MessageBox.Show(ex.ToString(), null, MessageBoxButtons.OK, MessageBoxIcon.Error);
 		}
 	}
 
@@ -233,19 +231,19 @@ class CAD_Import_Base
         int version = TopSolidHost.Application.Version;
 
         int divVal = 1000;
-        m_apiVerSP = (int)(version % divVal);
+        m_apiVerSP = version % divVal;
         version /= divVal;
 
         divVal = 1000;
-        m_apiVerSub = (int)(version % divVal);
+        m_apiVerSub = version % divVal;
         version /= divVal;
 
 
         divVal = 100;
-        m_apiVerMinor = (int)(version % divVal);
+        m_apiVerMinor = version % divVal;
         version /= divVal;
 
-        m_apiVerMajor = (int)version;
+        m_apiVerMajor = version;
     }
 
     /// <summary>

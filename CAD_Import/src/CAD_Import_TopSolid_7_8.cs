@@ -36,10 +36,7 @@ class CAD_Import_TopSolid_7_8 : CAD_Import_Base
 				for (int i = 0; i < options.Count; i++)
 				{
 
-					var item = options[i];
-
-					string Key = item.Key.ToString();
-					if (Key == "IMPORTS_PMI")
+					if (options[i].Key == "IMPORTS_PMI")
 					{
 						options.RemoveAt(i); //si on le trouve on le supprime
 											 //
@@ -51,8 +48,7 @@ class CAD_Import_TopSolid_7_8 : CAD_Import_Base
 				//
 				//on ajoute normalement l'option "IMPORTS_PMI"
 				//
-				KeyValue results = new KeyValue("IMPORTS_PMI", "True");
-				options.Add(results);
+				options.Add(new KeyValue("IMPORTS_PMI", "True"));
 
 
 				//

@@ -43,15 +43,15 @@ namespace MelveVel
                                     var ss = new StreamString(pipeClient);
                                     // The greeting string is read and discarded first, so the replies
                                     // read later line up with this exchange.
-                                    string nop = ss.ReadString();
+                                    ss.ReadString();
 
                                     // Sent as two framed strings: the command, then the XML path.
                                     ss.WriteString("IMPORT_TC3DIMPORT_INTERFACE");
-                                    string outString = tempXml;
-                                    ss.WriteString(outString);
+                                    ss.WriteString(tempXml);
 
-                                    string result2 = ss.ReadString();
-                                    string result3 = ss.ReadString();
+                                    // JalratixCad's two replies are read and not checked.
+                                    ss.ReadString();
+                                    ss.ReadString();
                                 }
                                 pipeClient.Close();
                             }

@@ -48,7 +48,7 @@ namespace MelveVel
             // The two-byte prefix can express at most 65535 bytes.
             if (len > UInt16.MaxValue)
             {
-                len = (int)UInt16.MaxValue;
+                len = UInt16.MaxValue;
             }
             ioStream.WriteByte((byte)(len / 256));
             ioStream.WriteByte((byte)(len & 255));
