@@ -45,7 +45,7 @@ class CAD_Import_Base
                 //
                 //on va chercher l'id de l'objet qui représente un fichier projet
                 //
-                string sNameProjectBeInOpen = string.Empty;
+                string sProjectId = string.Empty;
                 // Without any project there is nowhere to import into, so the user is asked to
                 // create or open one.
                 if (projectIdList.Count > 0)
@@ -53,8 +53,8 @@ class CAD_Import_Base
                     //
                     //on prend le premier projet qu'on trouve
                     //
-                    sNameProjectBeInOpen = projectIdList[0].Id;
-                    PdmObjectId idProject = new PdmObjectId(sNameProjectBeInOpen);
+                    sProjectId = projectIdList[0].Id;
+                    PdmObjectId idProject = new PdmObjectId(sProjectId);
 
                     //
                     // Import STEP file into current project

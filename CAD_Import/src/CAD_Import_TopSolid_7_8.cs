@@ -58,7 +58,7 @@ class CAD_Import_TopSolid_7_8 : CAD_Import_Base
 				//
 				//on va chercher l'id de l'objet qui représente un fichier projet
 				//
-				string sNameProjectBeInOpen = string.Empty;
+				string sProjectId = string.Empty;
 				// As in the base import, the first project is used. Without one, importedDocs
 				// stays empty and Do reports the failure.
 				if (projectIdList.Count > 0)
@@ -66,8 +66,8 @@ class CAD_Import_TopSolid_7_8 : CAD_Import_Base
 					//
 					//on prend le premier projet qu'on trouve
 					//
-					sNameProjectBeInOpen = projectIdList[0].Id;
-					PdmObjectId idProject = new PdmObjectId(sNameProjectBeInOpen);
+					sProjectId = projectIdList[0].Id;
+					PdmObjectId idProject = new PdmObjectId(sProjectId);
 
 					//
 					// Import STEP file into current project
